@@ -1,0 +1,18 @@
+using PeekALot;
+using PeekALot.Droid;
+using Android.OS;
+
+namespace Storage.Droid
+{
+    public class AndroidMethods : IAndroidMethods
+    {
+        /// <summary>
+        /// Ends the process immediately, so activity lifecycle callbacks such as OnPause do not
+        /// run.
+        /// </summary>
+        public void CloseApp()
+        {
+            Process.KillProcess(Process.MyPid());
+        }
+    }
+}
