@@ -1,7 +1,7 @@
 using System.Windows.Input;
 using Xamarin.Forms;
-using Settings = PeekALot.Standard.Settings;
-using App = PeekALot.Standard.App;
+using Settings = PeekALot.Settings;
+using App = PeekALot.App;
 using Xamarin.Forms.Xaml;
 
 namespace PeekALot

@@ -17,7 +17,6 @@ using Google.Apis.Services;
 using Google.Apis.YouTube.v3;
 using Google.Apis.YouTube.v3.Data;
 
-using SnooSharp;
 
 using DontPanic.TumblrSharp;
 using DontPanic.TumblrSharp.Client;
@@ -57,6 +56,10 @@ namespace PeekALot
 
     public enum SocialItemTypes
     {
+        /// <summary>
+        /// No kind yet; -1 keeps the members below at the values the arrays are indexed by.
+        /// </summary>
+        SocialItemType_Unset = -1,
         SocialItemType_Status,
         SocialItemType_Link,
         SocialItemType_Image,

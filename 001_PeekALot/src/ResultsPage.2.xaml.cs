@@ -12,7 +12,7 @@ namespace PeekALot
     public partial class ResultsPage : ContentPage
     {
         //======================================================================
-        private async Task OnToolBarItem_Audio(object sender, EventArgs args)
+        private async void OnToolBarItem_Audio(object sender, EventArgs args)
         {
             // _ready is read before the null check further down, so this handler expects
             // _socialNetworkManager to exist by the time the toolbar can be pressed.
@@ -74,7 +74,7 @@ namespace PeekALot
         }
 
         //======================================================================
-        private async Task OnToolBarItem_All(object sender, EventArgs args)
+        private async void OnToolBarItem_All(object sender, EventArgs args)
         {
             if ((!App._socialNetworkManager._ready))
             {
@@ -116,7 +116,7 @@ namespace PeekALot
         }
 
         //======================================================================
-        private async Task OnToolBarItem_Hot(object sender, EventArgs args)
+        private async void OnToolBarItem_Hot(object sender, EventArgs args)
         {
             await DisplayAlert("Social Viewer", "Hot ordering only available in the full version", "OK");
         }

@@ -1,10 +1,5 @@
 using Autofac;
 using Plugin.Connectivity;
-using PeekALot.Searching;
-using PeekALot.Interfaces;
-using PeekALot.Platform;
-using PeekALot.Properties;
-using PeekALot.UI;
 
 using Xamarin.Forms;
 using System;
@@ -30,11 +25,6 @@ namespace PeekALot
         private ToolbarItem ToolBarItem_Video;
         private ToolbarItem ToolBarItem_Audio;
         private ToolbarItem ToolBarItem_All;
-
-        public ResultsPage ()
-        {
-            InitializeComponent ();
-        }
 
         /// <summary>
         /// Builds the whole page in code, not XAML, so every control field is assigned here and

@@ -1,8 +1,5 @@
 using System;
 using Autofac;
-using PeekALot.iOS;
-using PeekALot.Shared;
-using PeekALot.ViewModels;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
 using Plugin.Settings;
@@ -13,14 +10,8 @@ using Xamarin.Forms.Xaml;
 
 namespace PeekALot
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ResultsPage : ContentPage
 	{
-        public ResultsPage()
-		{
-			InitializeComponent();
-		}
-
 		/// <summary>
 		/// Shared by the card, its frames and buttons so the frames blend into the card.
 		/// </summary>

@@ -222,7 +222,7 @@ namespace PeekALot
         /**
          * Progress bar
          */
-        public async Task ProgressBarStep(double progressStep, uint timeInMS)
+        public async Task ProgressBarStep(double progressStep, uint timeInMS = 1)
         {
             double dp = 0.0;
 
@@ -430,7 +430,7 @@ namespace PeekALot
         /**
          * Called when Search item is clicked in the tool bar
          */
-        async Task OnToolBarItem_Search(System.Object sender, EventArgs args)
+        async void OnToolBarItem_Search(System.Object sender, EventArgs args)
         {
             // SearchFor.IsEnabled serves as the state: the first tap opens the search bar, and a
             // tap while it is open runs the search.
@@ -505,7 +505,7 @@ namespace PeekALot
         /**
          * Called when Favourites item is clicked in the tool bar
          */
-        async Task OnToolBarItem_Favourite(System.Object sender, EventArgs args)
+        async void OnToolBarItem_Favourite(System.Object sender, EventArgs args)
         {
             await DisplayAlert("Social Viewer", "Favorites only available in the full version", "OK");
         }
@@ -514,7 +514,7 @@ namespace PeekALot
         /**
          * Called when Status item is clicked in the tool bar
          */
-        async Task OnToolBarItem_Status(object sender, EventArgs args)
+        async void OnToolBarItem_Status(object sender, EventArgs args)
         {
             //block search while it is being done
             if (App._socialNetworkManager._ready == false) {
@@ -580,7 +580,7 @@ namespace PeekALot
         /**
          * Called when Link item is clicked in the tool bar
          */
-        async Task OnToolBarItem_Link(object sender, EventArgs args)
+        async void OnToolBarItem_Link(object sender, EventArgs args)
         {
             //block search while it is being done
             if (App._socialNetworkManager._ready == false) {
@@ -641,7 +641,7 @@ namespace PeekALot
         /**
          * Called when Image item is clicked in the tool bar
          */
-        async Task OnToolBarItem_Image(object sender, EventArgs args)
+        async void OnToolBarItem_Image(object sender, EventArgs args)
         {
             //block search while it is being done
             if (App._socialNetworkManager._ready == false) {
@@ -702,7 +702,7 @@ namespace PeekALot
         /**
          * Called when Video item is clicked in the tool bar
          */
-        async Task OnToolBarItem_Video(object sender, EventArgs args)
+        async void OnToolBarItem_Video(object sender, EventArgs args)
         {
             //block search while it is being done
             if (App._socialNetworkManager._ready == false) {

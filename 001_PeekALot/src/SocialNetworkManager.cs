@@ -5,16 +5,12 @@ using Google.Apis.YouTube.v3;
 using Plugin.Connectivity;
 using Plugin.Geolocator;
 using Plugin.Permissions;
-using PortableSnooSharp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Tweetinvi;
-using Tweetinvi.Core.Extensions;
-using TumblrOAuth_API;
-using Wikipedia;
 using Xamarin.Forms;
 
 namespace PeekALot

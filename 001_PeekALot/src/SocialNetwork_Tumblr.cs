@@ -6,7 +6,6 @@ using DontPanic.TumblrSharp;
 using DontPanic.TumblrSharp.OAuth;
 using DontPanic.TumblrSharp.Client;
 using Newtonsoft.Json;
-using LocalResources;
 
 namespace PeekALot
 {

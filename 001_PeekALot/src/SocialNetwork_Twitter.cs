@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Tweetinvi;
 using Tweetinvi.Models;
 using Tweetinvi.Parameters;
-using LocalResources;
 
 namespace PeekALot
 {

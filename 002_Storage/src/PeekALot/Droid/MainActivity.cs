@@ -6,11 +6,13 @@ using Android.Runtime;
 using Android.Views;
 using Xamarin.Forms;
 using Android.Locations;
-using Android.Provider;
 using Android.Content;
 using System.Reflection;
 using Xamarin.Forms.Platform.Android;
 using Android.Graphics;
+
+[assembly: ExportRenderer(typeof(Xamarin.Forms.ProgressBar), typeof(PeekALot.Droid.MainActivity.CustomProgressBar))]
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Label), typeof(PeekALot.Droid.MainActivity.CustomLabel))]
 
 namespace PeekALot.Droid
 {

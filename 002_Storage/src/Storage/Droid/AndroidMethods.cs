@@ -2,6 +2,8 @@ using PeekALot;
 using PeekALot.Droid;
 using Android.OS;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Storage.Droid.AndroidMethods))]
+
 namespace Storage.Droid
 {
     public class AndroidMethods : IAndroidMethods

@@ -5,6 +5,8 @@ using Newtonsoft.Json;
 using PeekALot.Droid;
 using System.IO;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Storage.Droid.SaveAndLoadSearchKeywords))]
+
 namespace Storage.Droid
 {
     /// <summary>
