@@ -69,13 +69,16 @@ namespace PeekALot.Tests
         }
 
         /// <summary>Types the keyword into the search bar and presses search, then waits for the result.</summary>
-        public void Search(string keyword)
+        public void Search(string keyword, bool wait = true)
         {
             ToolbarIcon("toolbar_search").Activate();
             SearchBar searchBar = Find<SearchBar>(Results);
             searchBar.Text = keyword;
             searchBar.OnSearchButtonPressed();
-            RunUntil(() => !App._socialNetworkManager._searchActive);
+            if (wait)
+            {
+                RunUntil(() => !App._socialNetworkManager._searchActive);
+            }
         }
 
         public List<ResultsPageItem> Items => Results.ListView.ItemsSource?.Cast<ResultsPageItem>().ToList();

@@ -113,13 +113,12 @@ namespace PeekALot
                 HorizontalOptions = LayoutOptions.Center
             });
             // RecycleElement reuses cells while scrolling, so a cell's content has to come from
-            // its binding context rather than be kept per row. The bare ViewCell template is empty
-            // until a real template is set.
+            // its binding context rather than be kept per row.
             listView_searchBar = new ListView (ListViewCachingStrategy.RecycleElement) {
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 SeparatorVisibility = SeparatorVisibility.None,
                 HasUnevenRows = true,
-                ItemTemplate = new DataTemplate (typeof (ViewCell))
+                ItemTemplate = CreateSearchBarWordTemplate ()
             };
             SearchBar_stack.Children.Add (listView_searchBar);
             mainStack.Children.Add (SearchBar_stack);
@@ -142,7 +141,7 @@ namespace PeekALot
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 SeparatorVisibility = SeparatorVisibility.None,
                 HasUnevenRows = true,
-                ItemTemplate = new DataTemplate (typeof (ViewCell))
+                ItemTemplate = CreateTrendingWordTemplate ()
             };
             TrendingWords_stack.Children.Add (listView_trendingWords);
             mainStack.Children.Add (TrendingWords_stack);
@@ -163,7 +162,7 @@ namespace PeekALot
                 HasUnevenRows = true,
                 IsEnabled = false,
                 IsVisible = false,
-                ItemTemplate = new DataTemplate (typeof (ViewCell))
+                ItemTemplate = CreateResultItemTemplate ()
             };
             resultsStack.Children.Add (listView);
             mainStack.Children.Add (resultsStack);

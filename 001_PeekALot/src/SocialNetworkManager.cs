@@ -298,7 +298,7 @@ namespace PeekALot
                 _tokenSource = null;
             }
 
-            PopulateResultsItemList(toolBarItemStatusArray, true);
+            PopulateResultsItemList(toolBarItemStatusArray, !_searchCancelled);
             CheckForExistingFavoriteItems(true);
 
             CheckForPreviouslyOpenedURLs();

@@ -123,6 +123,12 @@ namespace Android.Content
 {
     public class Context
     {
+        /// <summary>The app's data folder (the documents folder here) exists, as Android makes it for each app.</summary>
+        public Context()
+        {
+            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
+        }
+
         public PackageManager PackageManager { get; } = new PackageManager();
     }
 }

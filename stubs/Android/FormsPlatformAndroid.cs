@@ -84,6 +84,17 @@ namespace Xamarin.Forms
             }
         }
 
+        /// <summary>The store Forms keeps its image cache in: there is none, as no image is loaded.</summary>
+        class NoImageCache : IIsolatedStorageFile
+        {
+            public Task CreateDirectoryAsync(string path) => Task.CompletedTask;
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(true);
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(false);
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => throw new NotSupportedException();
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => throw new NotSupportedException();
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => throw new NotSupportedException();
+        }
+
         class PlatformServices : IPlatformServices
         {
             public bool IsInvokeRequired => !Looper.MainLooper.IsCurrentThread;
@@ -133,7 +144,7 @@ namespace Xamarin.Forms
 
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest();
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public IIsolatedStorageFile GetUserStoreForApplication() => new NoImageCache();
             public void OpenUriAction(Uri uri) => throw new NotSupportedException();
             public void QuitApplication() => throw new NotSupportedException();
         }
