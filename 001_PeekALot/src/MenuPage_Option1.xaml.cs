@@ -136,7 +136,7 @@ namespace PeekALot
 			// the same way as the result size rows.
 			if (Settings.Settings_FontSize == 0)
 			{
-				SwitchCell_Results_MediumFontSize.IsToggled = true;
+				SwitchCell_Results_TinyFontSize.IsToggled = true;
 				SwitchCell_Results_SmallFontSize.IsToggled = false;
 				SwitchCell_Results_MediumFontSize.IsToggled = false;
 
