@@ -63,6 +63,13 @@ namespace PeekALot.Tests
 
         public void Pause() => Android.CallActivityOnPause(Activity);
 
+        /// <summary>Runs the main looper until the task is done, then gives its result or exception.</summary>
+        public void Await(System.Threading.Tasks.Task task)
+        {
+            RunUntil(() => task.IsCompleted);
+            task.GetAwaiter().GetResult();
+        }
+
         public void RunUntil(Func<bool> done)
         {
             Assert.True(Looper.MainLooper.RunUntil(done, TimeSpan.FromSeconds(30)), "the app did not get there in time");

@@ -142,6 +142,13 @@ namespace PeekALot
                         }
 
                         pageToken = activitesFeed.NextPageToken;
+
+                        // Without a next page the search is over; asking again would repeat the
+                        // last page.
+                        if (true == string.IsNullOrWhiteSpace(pageToken))
+                        {
+                            break;
+                        }
                     }
 
                     // Cancellation is only checked after a whole page has been processed, so a
