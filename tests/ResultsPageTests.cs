@@ -19,29 +19,23 @@ namespace PeekALot.Tests
 
         static object ManyTweets => Tweets.Data(Enumerable.Range(1, 30).Select(i => Tweets.Tweet("harbour " + i, hoursAgo: i)).ToArray());
 
-        [Fact]
-        public void CancelStopsARunningSearch()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CancelOrSleepStopsARunningSearch(bool sleep)
         {
             using (var run = new AppRun().WriteData("twitter", ManyTweets).Start())
             {
                 run.Search("harbour", wait: false);
                 run.RunUntil(() => App._socialNetworkManager._totalItemsFound >= 2);
-                run.Button(run.Results, "cancel.png").SendClicked();
-                run.RunUntil(() => !App._socialNetworkManager._searchActive);
-
-                Assert.Equal("Search cancelled", run.Results.Title);
-                Assert.InRange(run.Items.Count, 1, 29);
-            }
-        }
-
-        [Fact]
-        public void GoingToSleepCancelsARunningSearch()
-        {
-            using (var run = new AppRun().WriteData("twitter", ManyTweets).Start())
-            {
-                run.Search("harbour", wait: false);
-                run.RunUntil(() => App._socialNetworkManager._totalItemsFound >= 2);
-                run.Pause();
+                if (sleep)
+                {
+                    run.Pause();
+                }
+                else
+                {
+                    run.Button(run.Results, "cancel.png").SendClicked();
+                }
                 run.RunUntil(() => !App._socialNetworkManager._searchActive);
 
                 Assert.Equal("Search cancelled", run.Results.Title);

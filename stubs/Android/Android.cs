@@ -135,7 +135,7 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-    public enum Permission { Granted }
+    public enum Permission { }
 
     public enum ScreenOrientation { UserPortrait }
 
@@ -223,7 +223,7 @@ namespace Android.App
 
 namespace Android.Locations
 {
-    public enum Availability { Available = 2 }
+    public enum Availability { }
 
     public class Location
     {
