@@ -56,6 +56,10 @@ namespace PeekALot.Tests
                 Assert.Equal("https://www.youtube.com/playlist?list=p1", items["cats playlist"].Link_URL);
                 Assert.All(items.Values, i => Assert.Equal(SocialItemTypes.SocialItemType_Video, i.SocialItemType));
                 Assert.Equal("https://yt.example/v1.jpg", items["cats playing"].MediaImageURL);
+
+                run.WriteData("youtube", "unavailable");
+                run.Await(youTube.SearchNetwork("cats"));
+                Assert.Empty(youTube._items);
             }
         }
 
@@ -108,6 +112,10 @@ namespace PeekALot.Tests
                 Settings.Settings_FlickrHDImages = false;
                 run.Await(flickr.SearchNetwork("red car"));
                 Assert.Equal("https://flickr.example/bridge_m.jpg", flickr._items[0].MediaImageURL);
+
+                run.WriteData("flickr", "unavailable");
+                run.Await(flickr.SearchNetwork("red car"));
+                Assert.Empty(flickr._items);
             }
         }
 
@@ -117,11 +125,11 @@ namespace PeekALot.Tests
             using (var run = new AppRun().Start())
             {
                 run.WriteData("flickr", Enumerable.Range(1, 300).Select(i => Photo("p" + i, new[] { "red" }, hoursAgo: i / 100.0)));
-                Settings.Settings_SearchResultsTotal = 200;
+                Settings.Settings_SearchResultsTotal = 280;
                 var flickr = new SocialNetwork_Flickr();
                 flickr.Start();
                 run.Await(flickr.SearchNetwork("red"));
-                Assert.Equal(Enumerable.Range(1, 200).Select(i => "p" + i), flickr._items.Select(i => i.Content1));
+                Assert.Equal(Enumerable.Range(1, 280).Select(i => "p" + i), flickr._items.Select(i => i.Content1));
             }
         }
 
@@ -149,6 +157,7 @@ namespace PeekALot.Tests
                     Post("text", "texts", 1, 10, fields: new { title = "Waves", body = "Big waves today" }),
                     Post("link", "links", 2, 9, fields: new { title = "Clip", description = "Watch", linkUrl = "https://youtu.be/x" }),
                     Post("photo", "photos", 3, fields: new { caption = "Shore", photo = new { originalSize = new { imageUrl = "https://t.example/o.jpg" }, alternateSizes = new[] { new { imageUrl = "https://t.example/a0.jpg" }, new { imageUrl = "https://t.example/a1.jpg" } } } }),
+                    Post("photo", "snapshots", 3.5, fields: new { caption = "Sand", photo = new { alternateSizes = new[] { new { imageUrl = "https://t.example/s0.jpg" } } } }),
                     Post("video", "videos", 4, fields: new { caption = "Surf", thumbnailUrl = "https://t.example/v.jpg" }),
                     Post("audio", "audios", 5, fields: new { caption = "Song", artist = "Band", trackName = "Tide", audioUrl = "https://t.example/s.mp3" }),
                     Post("quote", "quotes", 6),
@@ -160,7 +169,7 @@ namespace PeekALot.Tests
                 run.Await(tumblr.SearchNetwork("sea"));
 
                 var items = tumblr._items.ToDictionary(i => i.Title1);
-                Assert.Equal(new[] { "texts", "links", "photos", "videos", "audios" }, items.Keys);
+                Assert.Equal(new[] { "texts", "links", "photos", "snapshots", "videos", "audios" }, items.Keys);
                 Assert.Equal("Big waves today", items["texts"].Content1);
                 Assert.True(items["texts"].HotPost);
                 Assert.Equal("Notes 10", items["texts"].Title3);
@@ -169,6 +178,7 @@ namespace PeekALot.Tests
                 Assert.Equal(SocialItemTypes.SocialItemType_Image, items["photos"].SocialItemType);
                 Assert.Equal("https://t.example/o.jpg", items["photos"].Link_URL);
                 Assert.Equal("https://t.example/a1.jpg", items["photos"].MediaImageURL);
+                Assert.Null(items["snapshots"].MediaImageURL);
                 Assert.Equal("https://t.example/v.jpg", items["videos"].MediaImageURL);
                 Assert.Equal("Song\n\nBand\n\nTide", items["audios"].Content1);
                 Assert.Equal(SocialItemTypes.SocialItemType_Audio, items["audios"].SocialItemType);
@@ -234,6 +244,10 @@ namespace PeekALot.Tests
                 Assert.Equal("https://plus.example/i.jpg", items["Actor moon photo"].MediaImageURL);
                 Assert.Equal(SocialItemTypes.SocialItemType_Video, items["Actor moon video"].SocialItemType);
                 Assert.Equal(SocialItemTypes.SocialItemType_Audio, items["Actor moon audio"].SocialItemType);
+
+                run.WriteData("googleplus", "unavailable");
+                run.Await(plus.SearchNetwork("moon"));
+                Assert.Empty(plus._items);
             }
         }
 

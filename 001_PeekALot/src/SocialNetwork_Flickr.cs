@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Net.Http;
 using System.Globalization;
@@ -74,8 +75,9 @@ namespace PeekALot
 
                 // we need to divide it up into bundles of 100
                 List<int> pageTotals = new List<int>();
-                // Requests are split into pages of at most this many results. For example, a total
-                // of 280 gives pages of 100, 100 and 80.
+                // Requests ask for pages of this many results, and only the page's share of the
+                // total is kept. For example, a total of 280 keeps 100, 100 and the first 80 of the
+                // third page.
                 int totalForPage = 100;        // 100 is the allowed MAXIMUM
                 // A total below 100 is sent as one page. A total of zero adds a single page of
                 // zero results.
@@ -137,7 +139,7 @@ namespace PeekALot
                         {
                             SortOrder = PhotoSearchSortOrder.InterestingnessDescending,                            
                             Tags = newSearchString,
-                            PerPage = pageTotals[index],
+                            PerPage = totalForPage,
                             Page = index + 1,
                             Extras = PhotoSearchExtras.DateUploaded |           // Photo creation timeStamp
                                     PhotoSearchExtras.OwnerName |               
@@ -157,7 +159,7 @@ namespace PeekALot
 
                         if (photos != null)
                         {
-                            foreach (FlickrNet.Photo photo in photos)
+                            foreach (FlickrNet.Photo photo in photos.Take(pageTotals[index]))
                             {
                                 // If privacyLevel = for_public then it is viewable by anyone
                                 // mediaStatus Ready  Processed Completed
@@ -243,7 +245,7 @@ namespace PeekALot
                     }  // for each page in pageTotals
                 }                
             }
-            catch(AggregateException aex)
+            catch(Exception aex)
             {
                 string s1 = aex.ToString();
                 return;

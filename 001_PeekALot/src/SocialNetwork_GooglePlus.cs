@@ -161,7 +161,7 @@ namespace PeekALot
                     page++;
                 }
             }
-            catch (Google.GoogleApiException gae)
+            catch (Exception gae)
             {
                 gae.ToString();
             }

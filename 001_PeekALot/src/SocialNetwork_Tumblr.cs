@@ -264,6 +264,7 @@ namespace PeekALot
 				// The image shown is the second alternate size, index 1, not the original.
 				if (photoPost.Photo != null &&
 					photoPost.Photo.AlternateSizes != null &&
+					photoPost.Photo.AlternateSizes.Length > 1 &&
 					photoPost.Photo.AlternateSizes[1] != null &&
 					!string.IsNullOrWhiteSpace(photoPost.Photo.AlternateSizes[1].ImageUrl))
 				{

@@ -292,7 +292,7 @@ namespace PeekALot
                     page += 1;
                 }
             }
-            catch (AggregateException exc)
+            catch (Exception exc)
             {
                 exc.ToString();
             }
