@@ -249,6 +249,7 @@ namespace PeekALot
                 if (App._socialNetworkManager != null)
                 {
                     App._socialNetworkManager.PopulateFavouriteItemList(_toolBarItemStatusArray, false);
+                    App._socialNetworkManager.CheckForOpenedLinks(true);
                 }
 
                 int itemToScroll = FindFirstItemFavorite(SocialItemTypes.SocialItemType_Image);

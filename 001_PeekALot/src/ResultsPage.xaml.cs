@@ -327,6 +327,9 @@ namespace PeekALot
          */
         async void OnSearchBarButtonPressed(object sender, EventArgs args)
         {
+            // The word searched for; the field stays open to typing while the search runs.
+            string searchString = _searchString;
+
             if (App._socialNetworkManager != null) {
                 if (App._socialNetworkManager._searchActive) {
                     // A second search is refused while one runs, because both would fill the same
@@ -375,11 +378,11 @@ namespace PeekALot
             Title = "" + 0 + " posts";
 
             //if it is not null
-            if (!String.IsNullOrWhiteSpace(_searchString)) {
+            if (!String.IsNullOrWhiteSpace(searchString)) {
                 if (App._socialNetworkManager != null) {
 
                     //start searching on the social networks
-                    await App._socialNetworkManager.SearchSocialNetworks(_searchString, _toolBarItemStatusArray);
+                    await App._socialNetworkManager.SearchSocialNetworks(searchString, _toolBarItemStatusArray);
                 }
             }
 
@@ -414,15 +417,15 @@ namespace PeekALot
 
            
             //find the current search pattern for keyword
-            SearchKeyword keyword = App._socialNetworkManager.SearchBar_FindKeyword(_searchString);
-            // An existing keyword gains a use. Otherwise the text is added to the history, which
-            // is saved on the next disappearance.
+            SearchKeyword keyword = App._socialNetworkManager.SearchBar_FindKeyword(searchString);
+            // An existing keyword gains a use. Otherwise a word that was searched is added to the
+            // history, which is saved on the next disappearance.
             if (keyword != null) {
                 //found, increments its uses count
                 keyword.TotalUses++;
-            } else {
+            } else if (!String.IsNullOrWhiteSpace(searchString)) {
                 //not found, add it
-                App._socialNetworkManager.SearchBar_AddKeyword(_searchString, true);
+                App._socialNetworkManager.SearchBar_AddKeyword(searchString, true);
             }
         }
 

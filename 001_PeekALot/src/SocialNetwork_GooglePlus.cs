@@ -268,7 +268,7 @@ namespace PeekALot
                     if (false == string.IsNullOrWhiteSpace(objects.DisplayName))
                     {
                         // The attachment name is added only when it differs from the post title.
-                        // It follows the title after a blank line, unless the title is exactly "".
+                        // It follows the title after a blank line, unless there is no title.
                         if (activity.Title != objects.DisplayName)
                         {
                             string text = objects.DisplayName;
@@ -277,7 +277,7 @@ namespace PeekALot
                                 text = objects.DisplayName.Substring(0, SocialNetworkManager.Define_Content_MaxStringLength);
                                 text += "...";
                             }
-                            if ("" == activity.Title)
+                            if (string.IsNullOrWhiteSpace(activity.Title))
                             {
                                 socialItem.Content1 += text;
                             }
@@ -319,10 +319,8 @@ namespace PeekALot
                     {
                         socialItem.SocialItemType = SocialItemTypes.SocialItemType_Audio;
                     }
-
-                    // The type was set to Status by default near the top of this method, and none
-                    // of the branches above set it back to Unset.
-                    if((SocialItemTypes.SocialItemType_Unset == socialItem.SocialItemType) && (false == string.IsNullOrWhiteSpace(objects.Url)))
+                    // Any other kind of attachment that carries a URL makes the post a link.
+                    else if (false == string.IsNullOrWhiteSpace(objects.Url))
                     {
                         socialItem.SocialItemType = SocialItemTypes.SocialItemType_Link;
                         socialItem.Link_URL = objects.Url;
@@ -348,7 +346,7 @@ namespace PeekALot
                                         || search.Contains("twitch.") || search.Contains("liveleak.") || search.Contains("break.") ;
 
                             bool audioDetected = search.Contains("soundcloud.") || search.Contains("snd.sc")
-                                        || search.Contains("spotify.") || search.Contains("spoti.fi.");
+                                        || search.Contains("spotify.") || search.Contains("spoti.fi");
 
                             if (imageDetected)
                             {

@@ -103,6 +103,13 @@ namespace PeekALot
 					{
 						foreach (var post in posts)
 						{
+							// The paging date moves back for every post read, shown or not, so the
+							// next page starts before all of them.
+							if (post.Timestamp < dateBeforeCheck)
+							{
+								dateBeforeCheck = post.Timestamp;
+							}
+
 							SocialNetworkItem socialItem = new SocialNetworkItem();
 							socialItem.FavouriteSet = false;
 							// Returns false for post kinds that are not shown, and those are
@@ -123,13 +130,6 @@ namespace PeekALot
 								if (!found)
 								{
 									socialItem.SearchString = "Search used - " + searchString;
-									// The paging date moves back even for posts that are then
-									// dropped as too old, so paging still goes on into older
-									// posts.
-									if (socialItem.PostedDateTime < dateBeforeCheck)
-									{
-										dateBeforeCheck = socialItem.PostedDateTime;
-									}
 
 									bool addSocialItem = true;
 									// dateBefore is local time while dateBeforeCheck is UTC; the
@@ -355,7 +355,7 @@ namespace PeekALot
 							bool soundcloud = url.Contains("soundcloud.");
 							bool snd = url.Contains("snd.sc");
 							bool spotify = url.Contains("spotify.");
-							bool spoti = url.Contains("spoti.fi.");
+							bool spoti = url.Contains("spoti.fi");
 
 							if (soundcloud || snd || spotify || spoti)
 							{

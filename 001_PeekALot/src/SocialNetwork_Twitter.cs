@@ -381,7 +381,7 @@ namespace PeekALot
 					bool soundcloud = lowerUrl.Contains("soundcloud.");
 					bool snd = lowerUrl.Contains("snd.sc");
 					bool spotify = lowerUrl.Contains("spotify.");
-					bool spoti = lowerUrl.Contains("spoti.fi.");
+					bool spoti = lowerUrl.Contains("spoti.fi");
 
 					if (soundcloud || snd || spotify || spoti)
 					{
@@ -447,9 +447,8 @@ namespace PeekALot
 							foreach (var trend in placeTrends.Trends)
 							{
 								string newWord = trend.Name;
-								// Only a leading character is removed, so a name with "#" in the
-								// middle loses its first character instead.
-								if (trend.Name.Contains("#"))
+								// Only a leading "#" is removed; a "#" elsewhere in the name stays.
+								if (trend.Name.StartsWith("#"))
 								{
 									newWord = trend.Name.Remove(0, 1);
 								}

@@ -130,7 +130,7 @@ namespace PeekALot
                 {
                     wikipedia.Language = Language.Polish; isOk = true;
                 }
-                else if ((App._language == "vie") || (App._language == "ve") || (App._language == "VIE") || (App._language == "VE"))
+                else if ((App._language == "vie") || (App._language == "vi") || (App._language == "VIE") || (App._language == "VI"))
                 {
                     wikipedia.Language = Language.Vietnamese; isOk = true;
                 }
