@@ -53,12 +53,28 @@ namespace PeekALot.Tests
         {
             CrossConnectivity.Current = new ConnectivityImplementation { IsConnected = connected };
             Looper.PrepareMainLooper();
+            Launch();
+            return this;
+        }
+
+        /// <summary>Android's part when the user backs out of the activity and opens the app again in the same process.</summary>
+        public MainActivity Relaunch()
+        {
+            MainActivity left = Activity;
+            Android.CallActivityOnPause(left);
+            Android.CallActivityOnStop(left);
+            Android.CallActivityOnDestroy(left);
+            Launch();
+            return left;
+        }
+
+        void Launch()
+        {
             Activity = new MainActivity();
             Android.CallActivityOnCreate(Activity, null);
             Android.CallActivityOnStart(Activity);
             Android.CallActivityOnResume(Activity);
             RunUntil(() => App._socialNetworkManager._ready);
-            return this;
         }
 
         public void Pause() => Android.CallActivityOnPause(Activity);

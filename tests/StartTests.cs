@@ -35,6 +35,23 @@ namespace PeekALot.Tests
         }
 
         [Fact]
+        public void ActivityLeftAndLaunchedAgainHidesOnlyTheNewWindowsBars()
+        {
+            using (var run = new AppRun().WriteData("twitter", TwoTrendLocations).Start())
+            {
+                Android.Views.View left = run.Relaunch().Window.DecorView, current = run.Activity.Window.DecorView;
+                left.SystemUiVisibility = current.SystemUiVisibility = 0;
+                run.Search("harbour");
+                Assert.NotEqual(0, (int)current.SystemUiVisibility);
+                Assert.Equal(0, (int)left.SystemUiVisibility);
+
+                current.SystemUiVisibility = 0;
+                run.RunUntil(() => current.SystemUiVisibility != 0);
+                Assert.Equal(0, (int)left.SystemUiVisibility);
+            }
+        }
+
+        [Fact]
         public void StartWithTheConnectionDownSaysSo()
         {
             using (var run = new AppRun().WriteData("twitter", TwoTrendLocations).Start(connected: false))

@@ -201,12 +201,15 @@ namespace Android.App
     {
         public Window Window { get; } = new Window();
 
+        public bool IsDestroyed { get; internal set; }
+
         protected internal virtual void OnCreate(Bundle savedInstanceState) { }
         protected internal virtual void OnStart() { }
         protected internal virtual void OnResume() { }
         protected internal virtual void OnPause() { }
         protected internal virtual void OnStop() { }
         protected internal virtual void OnRestart() { }
+        protected internal virtual void OnDestroy() { }
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
     }
@@ -218,6 +221,13 @@ namespace Android.App
         public void CallActivityOnStart(Activity activity) => activity.OnStart();
         public void CallActivityOnResume(Activity activity) => activity.OnResume();
         public void CallActivityOnPause(Activity activity) => activity.OnPause();
+        public void CallActivityOnStop(Activity activity) => activity.OnStop();
+
+        public void CallActivityOnDestroy(Activity activity)
+        {
+            activity.OnDestroy();
+            activity.IsDestroyed = true;
+        }
     }
 }
 

@@ -77,10 +77,14 @@ namespace PeekALot.Droid
                 HideBars();
             });
 
-            // Returning true repeats the timer every five seconds for the process lifetime, hiding
-            // bars again after the user reveals them.
+            // Returning true repeats the timer every five seconds until the activity is
+            // destroyed, hiding bars again after the user reveals them.
             Device.StartTimer(TimeSpan.FromSeconds(5), () =>
             {
+                if (IsDestroyed)
+                {
+                    return false;
+                }
                 HideBars();
                 return true;
             });
@@ -131,6 +135,12 @@ namespace PeekALot.Droid
         protected override void OnStop()
         {
             base.OnStop();
+        }
+
+        protected override void OnDestroy()
+        {
+            MessagingCenter.Unsubscribe<ResultsPage>(this, "Search started");
+            base.OnDestroy();
         }
 
         public void OnLocationChanged(Location location)
