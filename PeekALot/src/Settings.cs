@@ -39,12 +39,8 @@ namespace PeekALot
         private const string settingsKey_SearchResultsState = "settingsKey_SearchResultsState";
         private const string settingsKey_SearchResultsTotal = "settingsKey_SearchResultsTotal";
         private const string settingsKey_FontSize = "settingsKey_FontSize";
-        /// <summary>
-        /// The constant name says "Host" but the stored string says "Hot"; keep the string as it is
-        /// so saved values still load.
-        /// </summary>
-        private const string settingsKey_OrderHostPosts = "settingsKey_OrderHotPosts";
-        private const string settingsKey_Favorites_OrderHostPosts = "settingsKey_Favorites_OrderHotPosts";
+        private const string settingsKey_OrderHotPosts = "settingsKey_OrderHotPosts";
+        private const string settingsKey_Favorites_OrderHotPosts = "settingsKey_Favorites_OrderHotPosts";
         private const string settingsKey_TotalPreviousDays = "settingsKey_TotalPreviousDays";
         private const string settingsKey_PostDateTimeOrdering = "settingsKey_PostDateTimeOrdering";
         private const string settingsKey_RemoveTwitterDuplicates = "settingsKey_RemoveTwitterDuplicates";
@@ -404,11 +400,11 @@ namespace PeekALot
         {
             get
             {
-                return AppSettings.GetValueOrDefault(settingsKey_OrderHostPosts, settingsDefaultValue_OrderHotPosts);
+                return AppSettings.GetValueOrDefault(settingsKey_OrderHotPosts, settingsDefaultValue_OrderHotPosts);
             }
             set
             {
-                AppSettings.AddOrUpdateValue(settingsKey_OrderHostPosts, value);
+                AppSettings.AddOrUpdateValue(settingsKey_OrderHotPosts, value);
             }
         }
 
@@ -416,11 +412,11 @@ namespace PeekALot
         {
             get
             {
-                return AppSettings.GetValueOrDefault(settingsKey_Favorites_OrderHostPosts, settingsDefaultValue_Favorites_OrderHotPosts);
+                return AppSettings.GetValueOrDefault(settingsKey_Favorites_OrderHotPosts, settingsDefaultValue_Favorites_OrderHotPosts);
             }
             set
             {
-                AppSettings.AddOrUpdateValue(settingsKey_Favorites_OrderHostPosts, value);
+                AppSettings.AddOrUpdateValue(settingsKey_Favorites_OrderHotPosts, value);
             }
         }
 
