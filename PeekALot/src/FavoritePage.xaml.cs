@@ -22,7 +22,7 @@ namespace PeekALot
         /// true means the kind is shown. Every handler writes it before calling
         /// PopulateFavouriteItemList, which reads it.
         /// </summary>
-        private bool[] _toolBarItemStatusArray = new bool[6];
+        private bool[] _toolBarItemStatusArray = new bool[(int)SocialItemTypes.SocialItemType_Total];
 
         // CONSTRUCTOR
         public FavoritePage ()
@@ -30,7 +30,7 @@ namespace PeekALot
 			InitializeComponent();
 
             // Every slot starts as shown, so any slot not loaded from a setting below stays true.
-            for (uint loop = 0; loop < 6; loop++)
+            for (uint loop = 0; loop < (int)SocialItemTypes.SocialItemType_Total; loop++)
                 _toolBarItemStatusArray[loop] = true;
 
             _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Status] = Settings.Settings_FavoritePage_ToolBar_Status;
@@ -346,7 +346,7 @@ namespace PeekALot
         private void OnToolBarItem_All(object sender, EventArgs args)
         {
             // All six slots are reset, including those with no setting of their own.
-            for (int loop = 0; loop < 6; loop++)
+            for (int loop = 0; loop < (int)SocialItemTypes.SocialItemType_Total; loop++)
                 _toolBarItemStatusArray[loop] = true;
 
             Settings.Settings_FavoritePage_ToolBar_Status = true;

@@ -29,10 +29,10 @@ namespace PeekALot
             // Slot 4 of _toolBarItemStatusArray holds the audio filter; true means audio posts are
             // shown and the button offers to hide them. The in-memory slot, the saved setting and
             // the button text are kept in step.
-            if (_toolBarItemStatusArray[4])
+            if (_toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Audio])
             {
                 ToolBarItem_Audio.Text = "Audio : show";
-                _toolBarItemStatusArray[4] = false;
+                _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Audio] = false;
                 Settings.Settings_ResultPage_ToolBar_Audio = false;
                 if (App._socialNetworkManager != null)
                 {
@@ -54,7 +54,7 @@ namespace PeekALot
             else
             {
                 ToolBarItem_Audio.Text = "Audio : hide";
-                _toolBarItemStatusArray[4] = true;
+                _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Audio] = true;
                 Settings.Settings_ResultPage_ToolBar_Audio = true;
                 if (App._socialNetworkManager != null)
                 {
@@ -88,7 +88,7 @@ namespace PeekALot
             }
             // Slots 0 to 5 are all set to true, while only five filter settings and five button
             // labels are updated below, so slot 5 is set here without a matching setting or label.
-            for (uint i = 0; i < 6; i++)
+            for (uint i = 0; i < (int)SocialItemTypes.SocialItemType_Total; i++)
             {
                 _toolBarItemStatusArray[i] = true;
             }

@@ -42,17 +42,17 @@ namespace PeekALot
             // Six slots, but only 0–4 are loaded from settings (status, link, image, video,
             // audio). Slot 5 always stays true. The same array is handed to the manager for every
             // search and repopulation, so the index order must match what the manager expects.
-            _toolBarItemStatusArray = new bool[6]; //added n for other more items;
-            for (uint x = 0; x < 6; x++) {
+            _toolBarItemStatusArray = new bool[(int)SocialItemTypes.SocialItemType_Total]; //added n for other more items;
+            for (uint x = 0; x < (int)SocialItemTypes.SocialItemType_Total; x++) {
                 _toolBarItemStatusArray[x] = true;
             }
-            _toolBarItemStatusArray[0] = Settings.Settings_ResultPage_ToolBar_Status;
-            _toolBarItemStatusArray[1] = Settings.Settings_ResultPage_ToolBar_Link;
-            _toolBarItemStatusArray[2] = Settings.Settings_ResultPage_ToolBar_Image;
-            _toolBarItemStatusArray[3] = Settings.Settings_ResultPage_ToolBar_Video;
-            _toolBarItemStatusArray[4] = Settings.Settings_ResultPage_ToolBar_Audio;
+            _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Status] = Settings.Settings_ResultPage_ToolBar_Status;
+            _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Link] = Settings.Settings_ResultPage_ToolBar_Link;
+            _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Image] = Settings.Settings_ResultPage_ToolBar_Image;
+            _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Video] = Settings.Settings_ResultPage_ToolBar_Video;
+            _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Audio] = Settings.Settings_ResultPage_ToolBar_Audio;
 
-            if (_toolBarItemStatusArray[0]) {
+            if (_toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Status]) {
                 ToolBarItem_Status.Text = "Status : hide";
                 
 
@@ -60,7 +60,7 @@ namespace PeekALot
                 ToolBarItem_Status.Text = "Status : show";
                
             }
-            if (_toolBarItemStatusArray[1]) {
+            if (_toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Link]) {
                 ToolBarItem_Link.Text = "Links : hide";
                 
             } else {
@@ -68,21 +68,21 @@ namespace PeekALot
                
             }
 
-            if (_toolBarItemStatusArray[2]) {
+            if (_toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Image]) {
                 ToolBarItem_Image.Text = "Images : hide";
                 
             } else {
                 ToolBarItem_Image.Text = "Images : show";
                
             }
-            if (_toolBarItemStatusArray[3]) {
+            if (_toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Video]) {
                 ToolBarItem_Video.Text = "Videos : hide";
                 
             } else {
                 ToolBarItem_Video.Text = "Videos : show";
                
             }
-            if (_toolBarItemStatusArray[4]) {
+            if (_toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Audio]) {
                 ToolBarItem_Audio.Text = "Audio : hide";
                 
             } else {
@@ -534,9 +534,9 @@ namespace PeekALot
             // Each filter toggle flips its slot, persists it to settings, updates the label to the
             // opposite action, and rebuilds the list. Hiding scrolls to the top. Showing scrolls
             // to the first item of that type.
-            if (_toolBarItemStatusArray[0]) {
+            if (_toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Status]) {
                 ToolBarItem_Status.Text = "Status : show";
-                _toolBarItemStatusArray[0] = false;
+                _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Status] = false;
 
                 Settings.Settings_ResultPage_ToolBar_Status = false;
 
@@ -558,7 +558,7 @@ namespace PeekALot
 
             } else {
                 ToolBarItem_Status.Text = "Status : hide";
-                _toolBarItemStatusArray[0] = true;
+                _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Status] = true;
 
                 Settings.Settings_ResultPage_ToolBar_Status = true;
 
@@ -598,9 +598,9 @@ namespace PeekALot
             }
 
 
-            if (_toolBarItemStatusArray[1]) {
+            if (_toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Link]) {
                 ToolBarItem_Link.Text = "Links : show";
-                _toolBarItemStatusArray[1] = false;
+                _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Link] = false;
 
                 Settings.Settings_ResultPage_ToolBar_Link = false;
 
@@ -620,7 +620,7 @@ namespace PeekALot
 
             } else {
                 ToolBarItem_Link.Text = "Links : hide";
-                _toolBarItemStatusArray[1] = true;
+                _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Link] = true;
 
                 Settings.Settings_ResultPage_ToolBar_Link = true;
 
@@ -659,9 +659,9 @@ namespace PeekALot
             }
 
 
-            if (_toolBarItemStatusArray[2]) {
+            if (_toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Image]) {
                 ToolBarItem_Image.Text = "Images : show";
-                _toolBarItemStatusArray[2] = false;
+                _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Image] = false;
 
                 Settings.Settings_ResultPage_ToolBar_Image = false;
 
@@ -680,7 +680,7 @@ namespace PeekALot
 
             } else {
                 ToolBarItem_Image.Text = "Images : hide";
-                _toolBarItemStatusArray[2] = true;
+                _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Image] = true;
 
                 Settings.Settings_ResultPage_ToolBar_Image = true;
 
@@ -720,9 +720,9 @@ namespace PeekALot
             }
 
 
-            if (_toolBarItemStatusArray[3]) {
+            if (_toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Video]) {
                 ToolBarItem_Video.Text = "Videos : show";
-                _toolBarItemStatusArray[3] = false;
+                _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Video] = false;
 
                 Settings.Settings_ResultPage_ToolBar_Video = false;
 
@@ -741,7 +741,7 @@ namespace PeekALot
 
             } else {
                 ToolBarItem_Video.Text = "Videos : hide";
-                _toolBarItemStatusArray[3] = true;
+                _toolBarItemStatusArray[(int)SocialItemTypes.SocialItemType_Video] = true;
 
                 Settings.Settings_ResultPage_ToolBar_Video = true;
 
