@@ -72,9 +72,9 @@ namespace PeekALot
 				SwitchCell_Network_Wikipedia.IsToggled = false;
 			}
 
-			// A result size state of 1 means Small. For any other state the XAML defaults stay,
+			// Only the Small result size is marked here. For any other state the XAML defaults stay,
 			// with Medium on.
-			if (Settings.Settings_SearchResultsState == 1)
+			if (Settings.Settings_SearchResultsState == (int)Settings.SearchResultsState.SearchResultsState_Small)
 			{
 				SwitchCell_SearchResults_Tiny.IsToggled = false;
 				SwitchCell_SearchResults_Small.IsToggled = true;
@@ -89,9 +89,9 @@ namespace PeekALot
 
 				SearchResults_Label_Small.Text = "Small : active";
 				SearchResults_Label_Small.TextColor = Color.FromHex("FA3F7E");
-				// This rewrites the total on every appearance, so state 1 always pairs with 80
-				// results.
-				Settings.Settings_SearchResultsTotal = 80;
+				// This rewrites the total on every appearance, so the Small state always pairs with
+				// the Small total.
+				Settings.Settings_SearchResultsTotal = (int)Settings.SearchResultsTotal.SearchResultsTotal_Small;
 			}
 
 			PreviousDays_Entry.Text = Settings.Settings_TotalPreviousDays.ToString();
@@ -115,13 +115,13 @@ namespace PeekALot
 				SwitchCell_SearchResults_FlickrHDImages.IsToggled = false;
 			}
 
-			// Ordering 0 shows the switch on and 1 shows it off. Any other value leaves the XAML
-			// default, which is on.
-			if (Settings.Settings_PostDateTimeOrdering == 0)
+			// Descending shows the switch on and ascending shows it off. Any other value leaves the
+			// XAML default, which is on.
+			if (Settings.Settings_PostDateTimeOrdering == (int)Settings.PostDateTimeOrdering.PostDateTimeOrdering_Descending)
 			{
 				SwitchCell_DateTimeOrdering.IsToggled = true;
 			}
-			else if (Settings.Settings_PostDateTimeOrdering == 1)
+			else if (Settings.Settings_PostDateTimeOrdering == (int)Settings.PostDateTimeOrdering.PostDateTimeOrdering_Ascending)
 			{
 				SwitchCell_DateTimeOrdering.IsToggled = false;
 			}
@@ -132,9 +132,9 @@ namespace PeekALot
 				SwitchCell_ResultsScrolling.IsToggled = true;
 			}
 
-			// Font size 0 is Tiny, 1 is Small and 2 is Medium. The matching row is marked active
-			// the same way as the result size rows.
-			if (Settings.Settings_FontSize == 0)
+			// The Micro font size is the Tiny row. The matching row is marked active the same way as
+			// the result size rows.
+			if (Settings.Settings_FontSize == (int)Settings.FontSize.FontSize_Micro)
 			{
 				SwitchCell_Results_TinyFontSize.IsToggled = true;
 				SwitchCell_Results_SmallFontSize.IsToggled = false;
@@ -147,7 +147,7 @@ namespace PeekALot
 				Results_TinyFontSize.TextColor = Color.FromHex("FA3F7E");
 			}
 
-			if (Settings.Settings_FontSize == 1)
+			if (Settings.Settings_FontSize == (int)Settings.FontSize.FontSize_Small)
 			{
 				SwitchCell_Results_MediumFontSize.IsToggled = false;
 				SwitchCell_Results_SmallFontSize.IsToggled = true;
@@ -159,7 +159,7 @@ namespace PeekALot
 				Results_SmallFontSize.Text = "Small font size : active";
 				Results_SmallFontSize.TextColor = Color.FromHex("FA3F7E");
 			}
-			else if (Settings.Settings_FontSize == 2)
+			else if (Settings.Settings_FontSize == (int)Settings.FontSize.FontSize_Medium)
 			{
 				SwitchCell_Results_MediumFontSize.IsToggled = false;
 				SwitchCell_Results_SmallFontSize.IsToggled = false;
@@ -289,10 +289,10 @@ namespace PeekALot
 				SearchResults_Label_Small.Text = "Small : active";
 				SearchResults_Label_Small.TextColor = Color.FromHex("FA3F7E");
 
-				// State 1 and a total of 80 are written together, matching what OnAppearing
+				// The Small state and the Small total are written together, matching what OnAppearing
 				// restores.
-				Settings.Settings_SearchResultsState = 1;
-			    Settings.Settings_SearchResultsTotal = 80;
+				Settings.Settings_SearchResultsState = (int)Settings.SearchResultsState.SearchResultsState_Small;
+			    Settings.Settings_SearchResultsTotal = (int)Settings.SearchResultsTotal.SearchResultsTotal_Small;
 		    }
 		}
 
@@ -408,14 +408,14 @@ namespace PeekALot
 		{
 			if (_appearing == false)
 			{
-				// Only 0 and 1 are swapped. Any other stored value is left as it is.
-				if (Settings.Settings_PostDateTimeOrdering == 0)
+				// Only descending and ascending are swapped. Any other stored value is left as it is.
+				if (Settings.Settings_PostDateTimeOrdering == (int)Settings.PostDateTimeOrdering.PostDateTimeOrdering_Descending)
 				{
-					Settings.Settings_PostDateTimeOrdering = 1;
+					Settings.Settings_PostDateTimeOrdering = (int)Settings.PostDateTimeOrdering.PostDateTimeOrdering_Ascending;
 				}
-				else if (Settings.Settings_PostDateTimeOrdering == 1)
+				else if (Settings.Settings_PostDateTimeOrdering == (int)Settings.PostDateTimeOrdering.PostDateTimeOrdering_Ascending)
 				{
-					Settings.Settings_PostDateTimeOrdering = 0;
+					Settings.Settings_PostDateTimeOrdering = (int)Settings.PostDateTimeOrdering.PostDateTimeOrdering_Descending;
 				}
 			}
 		}
@@ -450,8 +450,8 @@ namespace PeekALot
 				Results_TinyFontSize.Text = "Tiny font size : active";
 				Results_TinyFontSize.TextColor = Color.FromHex("FA3F7E");
 
-				// Must match the mapping OnAppearing reads: 0 is Tiny, 1 is Small, 2 is Medium.
-				Settings.Settings_FontSize = 0;
+				// The Tiny row stores the Micro font size, as OnAppearing reads it.
+				Settings.Settings_FontSize = (int)Settings.FontSize.FontSize_Micro;
 			}
 		}
 
@@ -467,7 +467,7 @@ namespace PeekALot
 				Results_SmallFontSize.Text = "Small font size : active";
 				Results_SmallFontSize.TextColor = Color.FromHex("FA3F7E");
 
-				Settings.Settings_FontSize = 1;
+				Settings.Settings_FontSize = (int)Settings.FontSize.FontSize_Small;
 			}
 		}
 
@@ -483,7 +483,7 @@ namespace PeekALot
 				Results_MediumFontSize.Text = "Medium font size : active";
 				Results_MediumFontSize.TextColor = Color.FromHex("FA3F7E");
 
-				Settings.Settings_FontSize = 2;
+				Settings.Settings_FontSize = (int)Settings.FontSize.FontSize_Medium;
 			}
 		}
 

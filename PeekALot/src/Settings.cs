@@ -79,25 +79,16 @@ namespace PeekALot
         private static readonly bool settingsDefaultValue_Network_Wikipedia = false;
 
         private static readonly bool settingsDefaultValue_ViewListScrolling = false;
-        /// <summary>
-        /// Index into SearchResultsState below; 1 is Small.
-        /// </summary>
-        private static readonly int settingsDefaultValue_SearchResultsState = 1;
-        /// <summary>
-        /// 80 matches SearchResultsTotal_Small, so the two defaults agree with each other.
-        /// </summary>
-        private static readonly int settingsDefaultValue_SearchResultsTotal = 80;
-        private static readonly int settingsDefaultValue_FontSize = 1;
+        private static readonly int settingsDefaultValue_SearchResultsState = (int)SearchResultsState.SearchResultsState_Small;
+        private static readonly int settingsDefaultValue_SearchResultsTotal = (int)SearchResultsTotal.SearchResultsTotal_Small;
+        private static readonly int settingsDefaultValue_FontSize = (int)FontSize.FontSize_Small;
         private static readonly bool settingsDefaultValue_OrderHotPosts = false;
         private static readonly bool settingsDefaultValue_Favorites_OrderHotPosts = false;
         /// <summary>
         /// The Flickr search treats a value of zero or less as 7 days.
         /// </summary>
         private static readonly int settingsDefaultValue_TotalPreviousDays = 14;
-        /// <summary>
-        /// 0 is PostDateTimeOrdering_Descending.
-        /// </summary>
-        private static readonly int settingsDefaultValue_PostDateTimeOrdering = 0;
+        private static readonly int settingsDefaultValue_PostDateTimeOrdering = (int)PostDateTimeOrdering.PostDateTimeOrdering_Descending;
         private static readonly bool settingsDefaultValue_RemoveTwitterDuplicates = true;
         private static readonly bool settingsDefaultValue_FlickrHDImages = true;
         private static readonly bool settingsDefaultValue_TextDisplayedOnImagePostTypes = true;

@@ -328,11 +328,11 @@ namespace PeekALot
         {
             _resultsPageItems.Clear();
 
-            if (Settings.Settings_PostDateTimeOrdering == 0)
+            if (Settings.Settings_PostDateTimeOrdering == (int)Settings.PostDateTimeOrdering.PostDateTimeOrdering_Descending)
             {
                 _resultItems.Sort((x, y) => -1 * DateTime.Compare(x.PostedDateTime, y.PostedDateTime));
             }
-            else if (Settings.Settings_PostDateTimeOrdering == 1)
+            else if (Settings.Settings_PostDateTimeOrdering == (int)Settings.PostDateTimeOrdering.PostDateTimeOrdering_Ascending)
             {
                 _resultItems.Sort((x, y) => DateTime.Compare(x.PostedDateTime, y.PostedDateTime));
             }
@@ -547,15 +547,15 @@ namespace PeekALot
                 resultsItem.LinkButtonFileImageSource = "item_link1";
             }
 
-            if (Settings.Settings_FontSize == 0)
+            if (Settings.Settings_FontSize == (int)Settings.FontSize.FontSize_Micro)
             {
                 resultsItem.FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label));
             }
-            else if (Settings.Settings_FontSize == 1)
+            else if (Settings.Settings_FontSize == (int)Settings.FontSize.FontSize_Small)
             {
                 resultsItem.FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label));
             }
-            else if (Settings.Settings_FontSize == 2)
+            else if (Settings.Settings_FontSize == (int)Settings.FontSize.FontSize_Medium)
             {
                 resultsItem.FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label));
             }
@@ -769,11 +769,11 @@ namespace PeekALot
 
             _favoriteItems.Sort((x, y) => -1 * DateTime.Compare(x.PostedDateTime, y.PostedDateTime));
 
-            if (Settings.Settings_PostDateTimeOrdering == 0)
+            if (Settings.Settings_PostDateTimeOrdering == (int)Settings.PostDateTimeOrdering.PostDateTimeOrdering_Descending)
             {
                 _favoriteItems.Sort((x, y) => -1 * DateTime.Compare(x.PostedDateTime, y.PostedDateTime));
             }
-            else if (Settings.Settings_PostDateTimeOrdering == 1)
+            else if (Settings.Settings_PostDateTimeOrdering == (int)Settings.PostDateTimeOrdering.PostDateTimeOrdering_Ascending)
             {
                 _favoriteItems.Sort((x, y) => DateTime.Compare(x.PostedDateTime, y.PostedDateTime));
             }

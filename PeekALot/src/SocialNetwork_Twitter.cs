@@ -65,7 +65,7 @@ namespace PeekALot
 				SearchResultType searchResultType = SearchResultType.Mixed;
 
 				// Small result counts ask for popular tweets only; larger ones ask for a mix.
-				if (Settings.Settings_SearchResultsTotal <= 20)
+				if (Settings.Settings_SearchResultsTotal <= (int)Settings.SearchResultsTotal.SearchResultsTotal_Tiny)
 				{
 					searchResultType = SearchResultType.Popular;
 				}

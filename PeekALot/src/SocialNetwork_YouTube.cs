@@ -82,7 +82,7 @@ namespace PeekALot
                 int resultsPerPage = 0;
 
                 // Low.....
-                if (Settings.Settings_SearchResultsState == 0)
+                if (Settings.Settings_SearchResultsState == (int)Settings.SearchResultsState.SearchResultsState_Tiny)
                 {
                     resultsPerPage = 20;
                     // Integer division: 100 results at 40 per page gives 2 pages, or 80 results. A
