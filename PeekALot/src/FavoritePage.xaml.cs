@@ -481,8 +481,7 @@ namespace PeekALot
             // CommandParameter is bound to the whole row item ("{Binding .}"), so the cast gets
             // the ResultsPageItem of the tapped row.
             Button button = (Button)sender;
-            var recipe = button.CommandParameter;
-            ResultsPageItem resultsItem = (ResultsPageItem)recipe;
+            ResultsPageItem resultsItem = (ResultsPageItem)button.CommandParameter;
 
             // Remove SocialItem from Favorite page
             if (App._socialNetworkManager != null)
@@ -512,8 +511,7 @@ namespace PeekALot
             }
 
             Button button = (Button)sender;
-            var recipe = button.CommandParameter;
-            ResultsPageItem resultsItem = (ResultsPageItem)recipe;
+            ResultsPageItem resultsItem = (ResultsPageItem)button.CommandParameter;
 
             // Share SocialItem link
             if (App._socialNetworkManager != null)
@@ -537,8 +535,7 @@ namespace PeekALot
             }
 
             Button button = (Button)sender;
-            var recipe = button.CommandParameter;
-            ResultsPageItem resultsItem = (ResultsPageItem)recipe;
+            ResultsPageItem resultsItem = (ResultsPageItem)button.CommandParameter;
 
             // Open SocialItem in favorite page
             if (App._socialNetworkManager != null)
@@ -583,8 +580,7 @@ namespace PeekALot
             }
 
             Button button = (Button)sender;
-            var recipe = button.CommandParameter;
-            ResultsPageItem resultsItem = (ResultsPageItem)recipe;
+            ResultsPageItem resultsItem = (ResultsPageItem)button.CommandParameter;
 
             // Open SocialItem in favorite page
             if (App._socialNetworkManager != null)

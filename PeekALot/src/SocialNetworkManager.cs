@@ -311,8 +311,6 @@ namespace PeekALot
         {
             await _socialNetwork_Twitter.SearchNetwork(searchString);
 
-            int count = _socialNetwork_Twitter._items.Count;
-
             if (_socialNetwork_Twitter._items.Count > 0)
             {
                 for (int i = 0; i < _socialNetwork_Twitter._items.Count; i++)

@@ -247,7 +247,7 @@ namespace PeekALot
             }
             catch(Exception aex)
             {
-                string s1 = aex.ToString();
+                aex.ToString();
                 return;
             }
         }

@@ -77,7 +77,7 @@ namespace PeekALot
                 // For example a divisor of 100 with 40 results gives 2.5 per post. A results
                 // setting of 0 divides by zero here, which for doubles gives infinity and throws
                 // nothing.
-                double progressStep = (double)App._socialNetworkManager._networkProgressDivisor / (double)noSearchResults;
+                double progressStep = App._socialNetworkManager._networkProgressDivisor / noSearchResults;
 
                 int numDaysBefore = Settings.Settings_TotalPreviousDays; //default to 1 week ago
                 // A zero or negative days setting falls back to seven days back from now.
@@ -208,8 +208,6 @@ namespace PeekALot
             else if (10 == month) { monthString = "Oct"; }
             else if (11 == month) { monthString = "Nov"; }
             else if (12 == month) { monthString = "Dec"; }
-            int hour = socialItem.PostedDateTime.Hour;
-            int min = socialItem.PostedDateTime.Minute;
             string datePart = day.ToString() + " " + monthString + " " + year.ToString();
             // The time is always shown in 24-hour form, whatever the current culture.
             string timePart = socialItem.PostedDateTime.ToString("HH:mm", System.Globalization.CultureInfo.CurrentCulture);

@@ -432,10 +432,6 @@ namespace PeekALot
 				month3 = "Dec";
 			}
 
-			// extract hours and minutes
-			int hours = socialItem.PostedDateTime.Hour;
-			int minutes = socialItem.PostedDateTime.Minute;
-
 			// Gives a label like "5 Sept 2024 - 14:07"; September is the only month with four
 			// letters.
 			string dateString = day.ToString() + " " + month3 + " " + year.ToString();

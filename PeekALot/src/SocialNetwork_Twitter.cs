@@ -160,10 +160,6 @@ namespace PeekALot
 							month3 = "Dec";
 						}
 
-						// extract hours and minutes
-						int hours = socialItem.PostedDateTime.Hour;
-						int minutes = socialItem.PostedDateTime.Minute;
-
 						string dateString = day.ToString() + " " + month3 + " " + year.ToString();
 						string timeString = socialItem.PostedDateTime.ToString("HH:mm");
 

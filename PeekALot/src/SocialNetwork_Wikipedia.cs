@@ -261,9 +261,6 @@ namespace PeekALot
             else if (month == 11) { month2 = "Nov"; }
             else if (month == 12) { month2 = "Dec"; }
 
-            int hour = socialItem.PostedDateTime.Hour;
-            int minute = socialItem.PostedDateTime.Minute;
-
             string dateString = day.ToString() + " " + month2 + " " + year.ToString();
             // The time is always 24-hour, e.g. "14:05".
             string timeString = socialItem.PostedDateTime.ToString("HH:mm", CultureInfo.CurrentCulture);

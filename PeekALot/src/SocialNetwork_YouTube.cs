@@ -337,9 +337,6 @@ namespace PeekALot
             else if (month == 10) { month2 = "Oct"; }
             else if (month == 11) { month2 = "Nov"; }
             else if (month == 12) { month2 = "Dec"; }
-       
-            int hour = socialItem.PostedDateTime.Hour;
-            int minute = socialItem.PostedDateTime.Minute;
 
             string dateString = day.ToString() + " " + month2 + " " + year.ToString();
             string timeString = socialItem.PostedDateTime.ToString("HH:mm", CultureInfo.CurrentCulture);

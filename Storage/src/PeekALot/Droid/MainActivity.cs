@@ -184,11 +184,9 @@ namespace PeekALot.Droid
             {
                 base.OnElementChanged(e);
 
-                var labelWidth = 1.1;
-
                 // Adds no extra space and multiplies line height by 1.1, e.g. 20 px lines become
                 // 22 px.
-                Control.SetLineSpacing(1.0f, (float)labelWidth);
+                Control.SetLineSpacing(1.0f, 1.1f);
 
                 UpdateLayout();
             }
