@@ -101,9 +101,7 @@ namespace PeekALot
                         pageTotals.Add(totalLast);
                     }
                 }
-                // The per-result progress increment. The division assumes a non-zero total. If the
-                // divisor is an integer type, this is integer division before the widening to
-                // double.
+                // The per-result progress increment. The division assumes a non-zero total.
                 double progressStep = App._socialNetworkManager._networkProgressDivisor / totalSearchResults;
 
                 int totalPreviousDays = Settings.Settings_TotalPreviousDays;

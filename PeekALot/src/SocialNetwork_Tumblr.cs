@@ -74,8 +74,7 @@ namespace PeekALot
 
 				int total = Settings.Settings_SearchResultsTotal;
 				// Each post that passes the duplicate check advances the progress bar by one share
-				// of the divisor. If the divisor is an integer, this is integer division; with 100
-				// and 40 results the step is 2, not 2.5.
+				// of the divisor.
 				double progressStep = (App._socialNetworkManager._networkProgressDivisor / total);
 
 				int tumblrDays = Settings.Settings_TotalPreviousDays;
